@@ -18,7 +18,6 @@ using GalveBex.Data.Models.General;
 using GalveBex.Data.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
-using GalveBex.Data.Services.Serv_IService;
 
 namespace GalveBex.Authentication
 {

@@ -11,13 +11,8 @@ using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Security.Cryptography;
 using GalveBex.Data;
-using GalveBex.Services;
 using GalveBex.Components;
-using GalveBex.Components.LoadTrip;
 using BlazorBootstrap;
-using static GalveBex.Components.Pages.LoadTripsPage;
-using Position = GalveBex.Components.LoadTrip.Position;
-using Camera.MAUI;
 using System.Timers;
 
 namespace GalveBex.Components.Layout
