@@ -61,7 +61,7 @@ namespace GalveBex.Authentication
                 })
                 , Encoding.UTF8, "application/json");
                 var apiCommand = _config["apiLocation"] + _config["tokenEndPoint"];
-                apiCommand = "https://backend.example/api/oauth/loginmobi";
+                apiCommand = _config["apiLocation"] + "api/oauth/loginmobi";
                 var authResult = await _httpClient.PostAsync(apiCommand, authData);
                 var authContent = await authResult.Content.ReadAsStringAsync();
                 if (!authResult.IsSuccessStatusCode)
@@ -204,7 +204,7 @@ namespace GalveBex.Authentication
                 })
                 , Encoding.UTF8, "application/json");
                 var apiCommand = _config["apiLocation"] + _config["tokenEndPoint"];
-                apiCommand = "https://backend.example/api/oauth/getmobiversion";
+                apiCommand = _config["apiLocation"] + "api/oauth/getmobiversion";
                 var versionResult = await _httpClient.PostAsync(apiCommand, validateVersionData);
 
                 var versionContent = await versionResult.Content.ReadAsStringAsync();
@@ -251,7 +251,7 @@ namespace GalveBex.Authentication
                 }), Encoding.UTF8, "application/json");
 
                 var apiCommand = _config["apiLocation"] + _config["tokenEndPoint"];
-                apiCommand = "https://backend.example/api/oauth/requestregisterdevice";
+                apiCommand = _config["apiLocation"] + "api/oauth/requestregisterdevice";
                 var deviceResult = await _httpClient.PostAsync(apiCommand, registerDeviceData);
 
                 var deviceContent = await deviceResult.Content.ReadAsStringAsync();
@@ -333,7 +333,7 @@ namespace GalveBex.Authentication
                 })
                 , Encoding.UTF8, "application/json");
                 var apiCommand = _config["apiLocation"] + _config["POSTSubEndPoint"];
-                apiCommand = "https://backend.example/api/universe/universalpost";
+                apiCommand = _config["apiLocation"] + "api/universe/universalpost";
                 var result = await _httpClient.PostAsync(apiCommand, data);
                 var apiResponse = await result.Content.ReadAsStringAsync();
                 sub = JsonConvert.DeserializeObject<SubroutineP>(apiResponse);

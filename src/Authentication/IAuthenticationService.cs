@@ -10,5 +10,7 @@ namespace GalveBex.Authentication
         Task<string> CheckIfRegistered();
         Task<bool> ValidateToken();
         Task<bool> ValidateVersion();
+        Task<string> RegisterDevice(RegisterUserModel rd);
+        Task<string> ResetMobiPin(string pin);
     }
 }

@@ -186,8 +186,6 @@ namespace GalveBex.Data.Services.Authorizations
 
                 _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
-                approvalKey = "PURP0010T&RFA08002000001";
-                timeStamp = "0";
                 string[] parameters = new string[] { tmpKey[1].ToString(), approvalKey, approvalType, timeStamp };
                 var userAuthDetails = await _localStorage.GetItemAsync<string[]>("Userrec");
 

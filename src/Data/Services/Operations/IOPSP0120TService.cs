@@ -1,3 +1,4 @@
+using System.Data;
 using GalveBex.Data.Models.Operaitions.Maintenance;
 
 namespace GalveBex.Data.Services.Operations;
@@ -10,4 +11,8 @@ public interface IOPSP0120TService
     Task<bool> ValidateDriverDetail();
     Task<bool> UpdateLocalDriverDetail(DriverDetail dd);
     Task<bool> UpdateOnlineDriverDetail(DriverDetail dd);
+    Task<bool> DeleteDriverDetail();
+    Task<DataSet> LoadAllActiveTrips();
+    Task<DataSet> GetTrip(string tripID);
+    Task<bool> UpdateLocalOPSTRPMS(OPSTRPMS tModel);
 }

@@ -132,7 +132,7 @@ public class OPSP0120TService : IOPSP0120TService
             }), Encoding.UTF8, "application/json");
             //check connection if connected make api call to post
             string apiurl = _config["apiLocation"] + _config["getSubEndPoint"];
-            apiurl = @"https://coreapi.example/api/universe/universalget";
+            apiurl = _config["apiLocation"] + @"api/universe/universalget";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
             string imgURL = await response.Content.ReadAsStringAsync();
             string result = await response.Content.ReadAsStringAsync();
@@ -150,6 +150,7 @@ public class OPSP0120TService : IOPSP0120TService
                 result = JsonConvert.SerializeObject(searchDS.Tables["GENSRCH"]);
                 List<GENSRCH> trips = new List<GENSRCH>();
                 trips = JsonConvert.DeserializeObject<List<GENSRCH>>(result);
+                await InitAsync();
                 await _database.DropTableAsync<GENSRCH>();
                 await _database.CreateTableAsync<GENSRCH>();
                 await UpdateOfflineGENSRCH(trips);
@@ -290,7 +291,7 @@ public class OPSP0120TService : IOPSP0120TService
             }), Encoding.UTF8, "application/json");
             //check connection if connected make api call to post
             string apiurl = _config["apiLocation"] + _config["getSubEndPoint"];
-            apiurl = @"https://coreapi.example/api/universe/universalget";
+            apiurl = _config["apiLocation"] + @"api/universe/universalget";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
             string imgURL = await response.Content.ReadAsStringAsync();
             string result = await response.Content.ReadAsStringAsync();
@@ -307,6 +308,7 @@ public class OPSP0120TService : IOPSP0120TService
                 result = JsonConvert.SerializeObject(retDS.Tables["GENSRCH"]);
                 List<GENSRCH> trips = new List<GENSRCH>();
                 trips = JsonConvert.DeserializeObject<List<GENSRCH>>(result);//shipments
+                await InitAsync();
                 await _database.DropTableAsync<GENSRCH>();
                 await _database.CreateTableAsync<GENSRCH>();
                 await UpdateOfflineGENSRCH(trips);
@@ -369,6 +371,7 @@ public class OPSP0120TService : IOPSP0120TService
             List<OPSTRPIC> localItemsC = new List<OPSTRPIC>();
             List<OPSTRPIT> localItemsT = new List<OPSTRPIT>();
             List<GENSRCH > retGensrch = new List<GENSRCH>();
+            await InitAsync();
             localTrips = await _database.Table<OPSTRPMS>().ToListAsync();
             if (localTrips.Count > 0)
             {
@@ -424,6 +427,7 @@ public class OPSP0120TService : IOPSP0120TService
             DataSet tripDataSet = new DataSet();
             OPSTRPMS test = new OPSTRPMS();
             List<OPSTRPMS> newTrip = new List<OPSTRPMS>();
+            await InitAsync();
             newTrip = await _database.Table<OPSTRPMS>().Where(tid => tid.ID == tripID).ToListAsync();
             if (newTrip.Count > 0)
             {
@@ -494,7 +498,7 @@ public class OPSP0120TService : IOPSP0120TService
             }), Encoding.UTF8, "application/json");
             //check connection if connected make api call to post
             string apiurl = _config["apiLocation"] + _config["getSubEndPoint"];
-            apiurl = @"https://coreapi.example/api/universe/universalget";
+            apiurl = _config["apiLocation"] + @"api/universe/universalget";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
             string imgURL = await response.Content.ReadAsStringAsync();
             string result = await response.Content.ReadAsStringAsync();
@@ -841,7 +845,7 @@ public class OPSP0120TService : IOPSP0120TService
             }), Encoding.UTF8, "application/json");
             //check connection if connected make api call to post
             string apiurl = _config["apiLocation"] + _config["postSubEndPoint"];
-            apiurl = @"https://coreapi.example/api/universe/upddriverdetail";
+            apiurl = _config["apiLocation"] + @"api/universe/upddriverdetail";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
             jsondata = await response.Content.ReadAsStringAsync();
             //deserialise using the model
@@ -942,7 +946,7 @@ public class OPSP0120TService : IOPSP0120TService
             }), Encoding.UTF8, "application/json");
             //check connection if connected make api call to post
             string apiurl = _config["apiLocation"] + _config["postSubEndPoint"];
-            apiurl = @"https://coreapi.example/api/universe/universalpost";
+            apiurl = _config["apiLocation"] + @"api/universe/universalpost";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
             jsondata = await response.Content.ReadAsStringAsync();
             //deserialise using the model
@@ -979,6 +983,7 @@ public class OPSP0120TService : IOPSP0120TService
             List<OPSTRPOD> localPods = new List<OPSTRPOD>();
 
             List<GRDDEF> gDef = new List<GRDDEF>();
+            await InitAsync();
             localTrips = await _database.Table<OPSTRPMS>().ToListAsync();
             if (localTrips.Count > 0)
             {
@@ -1078,7 +1083,7 @@ public class OPSP0120TService : IOPSP0120TService
             }), Encoding.UTF8, "application/json");
             //check connection if connected make api call to post
             string apiurl = _config["apiLocation"] + _config["getSubEndPoint"];
-            apiurl = @"https://coreapi.example/api/universe/universalget";
+            apiurl = _config["apiLocation"] + @"api/universe/universalget";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
             if (!response.IsSuccessStatusCode)
             {
@@ -1187,6 +1192,7 @@ public class OPSP0120TService : IOPSP0120TService
         try
         {
             List<DriverDetail> localDD = new List<DriverDetail>();
+            await InitAsync();
             localDD = await _database.Table<DriverDetail>().ToListAsync();
             if (localDD.Count > 0)
             {

@@ -1,0 +1,65 @@
+using System.Data;
+using Bunit;
+using GalveBex.Components.Pages;
+using GalveBex.Data.Models.Operaitions.Maintenance;
+using Newtonsoft.Json;
+
+namespace GalveBex.Tests;
+
+public class TripTests
+{
+    private static List<T> Rows<T>(DataSet set, string table) =>
+        JsonConvert.DeserializeObject<List<T>>(JsonConvert.SerializeObject(set.Tables[table])) ?? new();
+
+    private static async Task<string[]> ActiveTripIDs(Phone phone) =>
+        Rows<GENSRCH>(await phone.Trips.LoadAllActiveTrips(), "GENSRCH").Select(t => t.ID).ToArray();
+
+    [Fact]
+    public async Task HomeUploadsATripEditedOnTheDeviceAndWelcomesTheUser()
+    {
+        using var phone = new Phone();
+        await phone.LogIn("OFF001", "MU");
+        var service = phone.Trips;
+        var trip = Rows<OPSTRPMS>(await service.GetTrip("TRP0002"), "OPSTRPMS").Single();
+        trip.StartODO = 1500; trip.EndODO = 1620; trip.Notes = "Fuel stop at Paarl";
+        await service.UpdateLocalOPSTRPMS(trip);
+
+        var home = phone.Render<Home>();
+
+        home.WaitForAssertion(() => Assert.Contains("Lerato Dlamini", home.Markup), TimeSpan.FromSeconds(10));
+        Assert.Contains("Successfully updated records online", home.Find(".modal-body").TextContent);
+        var online = Rows<OPSTRPMS>(await service.GetTrip("TRP0002"), "OPSTRPMS").Single();
+        Assert.Equal((1500m, 1620m, "Fuel stop at Paarl"), (online.StartODO, online.EndODO, online.Notes));
+    }
+
+    [Fact]
+    public async Task ActiveTripsFollowTheAccessTypeAndLeaveOutCompletedOnes()
+    {
+        using var driver = new Phone();
+        await driver.LogIn("DRV001", "MD");
+        driver.Storage.Items["VehicleID"] = "\"VH001\"";
+        Assert.Equal(["TRP0001"], await ActiveTripIDs(driver));
+
+        using var subcontractor = new Phone();
+        await subcontractor.LogIn("SUBV1001", "MV");
+        Assert.Equal(["TRP0003"], await ActiveTripIDs(subcontractor));
+
+        using var office = new Phone();
+        await office.LogIn("OFF001", "MU");
+        Assert.Equal(["TRP0001", "TRP0002", "TRP0003"], (await ActiveTripIDs(office)).Order());
+    }
+
+    [Fact]
+    public async Task OfflineTheActiveTripsComeFromTheDevice()
+    {
+        using var online = new Phone();
+        await online.LogIn("OFF001", "MU");
+        await online.Trips.LoadAllOfflineTrips();
+
+        using var offline = new Phone("None", sameDevice: online);
+
+        Assert.Equal(["TRP0001", "TRP0002", "TRP0003"], (await ActiveTripIDs(offline)).Order());
+        Assert.Equal("Cape Fuels", Rows<OPSTRPMS>(await offline.Trips.GetTrip("TRP0003"), "OPSTRPMS").Single().CustomerName);
+        Assert.Equal("Failed To Post Online, Data will remain on local device until you have internet", await offline.Trips.PostLocalOPSP0120T());
+    }
+}
