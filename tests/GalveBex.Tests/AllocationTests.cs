@@ -1,5 +1,7 @@
 using Bunit;
 using GalveBex.Components.Pages;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace GalveBex.Tests;
 
@@ -13,14 +15,14 @@ public class AllocationTests
         return home;
     }
 
-    private static void Search(IRenderedComponent<Home> home, string text)
+    private static async Task Search(IRenderedComponent<Home> home, string text)
     {
-        home.Find("input.form-control").Change(text);
-        home.FindAll("button").First(b => b.TextContent == "Search").Click();
+        await home.Find("input.form-control").ChangeAsync(new ChangeEventArgs { Value = text });
+        await home.FindAll("button").First(b => b.TextContent == "Search").ClickAsync(new MouseEventArgs());
     }
 
-    private static void ConfirmTruck(IRenderedComponent<Home> home) =>
-        home.FindAll(".modal-content").Single(m => m.TextContent.Contains("Select Truck")).QuerySelector("button")!.Click();
+    private static Task ConfirmTruck(IRenderedComponent<Home> home) =>
+        home.FindAll(".modal-content").Single(m => m.TextContent.Contains("Select Truck")).QuerySelector("button")!.ClickAsync(new MouseEventArgs());
 
     [Fact]
     public async Task DriverFindsATruckAndTheAllocationIsStoredOnTheDeviceAndOnline()
@@ -28,13 +30,13 @@ public class AllocationTests
         using var phone = new Phone();
         var home = await AllocationForm(phone);
 
-        Search(home, "fl00");
+        await Search(home, "fl00");
         home.WaitForAssertion(() => Assert.Equal(3, home.FindAll("tbody tr").Count));
-        Search(home, "ca65");
+        await Search(home, "ca65");
         home.WaitForAssertion(() => Assert.Single(home.FindAll("tbody tr")));
-        home.Find("tbody tr").Click();
+        await home.Find("tbody tr").ClickAsync(new MouseEventArgs());
         home.WaitForElement("#selectTruck").Change("80500");
-        ConfirmTruck(home);
+        await ConfirmTruck(home);
 
         home.WaitForAssertion(() => Assert.DoesNotContain("Driver/Truck Allocation", home.Markup));
         Assert.True(await phone.Trips.ValidateDriverDetail());
@@ -49,15 +51,15 @@ public class AllocationTests
         using var phone = new Phone();
         var home = await AllocationForm(phone);
 
-        Search(home, "");
+        await Search(home, "");
         home.WaitForAssertion(() => Assert.Contains("No/Invalid Registration/Fleet ID", home.Find(".modal-body").TextContent));
-        Search(home, "ZZ99");
+        await Search(home, "ZZ99");
         home.WaitForAssertion(() => Assert.Contains("No/Invalid Registration/Fleet ID", home.Find(".modal-body").TextContent));
-        Search(home, "GP111");
+        await Search(home, "GP111");
         home.WaitForAssertion(() => Assert.Single(home.FindAll("tbody tr")));
-        home.Find("tbody tr").Click();
+        await home.Find("tbody tr").ClickAsync(new MouseEventArgs());
         home.WaitForElement("#selectTruck");
-        ConfirmTruck(home);
+        await ConfirmTruck(home);
 
         home.WaitForAssertion(() => Assert.Contains("Selected Vehicle Status is Inactive", home.Markup));
         Assert.False(await phone.Trips.ValidateDriverDetail());

@@ -61,6 +61,17 @@ public sealed class Phone : BunitContext
 
     public string Uri => Get<NavigationManager>().Uri;
 
+    /// <summary>Waits for the app to navigate to an address that ends so.</summary>
+    public void WaitForUri(string end) =>
+        Assert.True(SpinWait.SpinUntil(() => Uri.EndsWith(end), TimeSpan.FromSeconds(10)), $"{Uri} does not end with {end}");
+
+    /// <summary>Goes to the page's address and renders it, as the router would.</summary>
+    public IRenderedComponent<T> Open<T>(string uri) where T : IComponent
+    {
+        Get<NavigationManager>().NavigateTo(uri);
+        return Render<T>();
+    }
+
     public Backend.Store Store => Backend.Services.GetRequiredService<Backend.Store>();
 
     /// <summary>Registers this device for a seeded user and logs in with the PIN.</summary>

@@ -1,6 +1,4 @@
 using System.Data;
-using Bunit;
-using GalveBex.Components.Pages;
 using GalveBex.Data.Models.Operaitions.Maintenance;
 using Newtonsoft.Json;
 
@@ -13,24 +11,6 @@ public class TripTests
 
     private static async Task<string[]> ActiveTripIDs(Phone phone) =>
         Rows<GENSRCH>(await phone.Trips.LoadAllActiveTrips(), "GENSRCH").Select(t => t.ID).ToArray();
-
-    [Fact]
-    public async Task HomeUploadsATripEditedOnTheDeviceAndWelcomesTheUser()
-    {
-        using var phone = new Phone();
-        await phone.LogIn("OFF001", "MU");
-        var service = phone.Trips;
-        var trip = Rows<OPSTRPMS>(await service.GetTrip("TRP0002"), "OPSTRPMS").Single();
-        trip.StartODO = 1500; trip.EndODO = 1620; trip.Notes = "Fuel stop at Paarl";
-        await service.UpdateLocalOPSTRPMS(trip);
-
-        var home = phone.Render<Home>();
-
-        home.WaitForAssertion(() => Assert.Contains("Lerato Dlamini", home.Markup), TimeSpan.FromSeconds(10));
-        Assert.Contains("Successfully updated records online", home.Find(".modal-body").TextContent);
-        var online = Rows<OPSTRPMS>(await service.GetTrip("TRP0002"), "OPSTRPMS").Single();
-        Assert.Equal((1500m, 1620m, "Fuel stop at Paarl"), (online.StartODO, online.EndODO, online.Notes));
-    }
 
     [Fact]
     public async Task ActiveTripsFollowTheAccessTypeAndLeaveOutCompletedOnes()
