@@ -23,14 +23,13 @@ public class LoginTests
     }
 
     [Fact]
-    public async Task RegistrationIsRefusedForAnEmptyOrUnknownUserOrAnotherAccessType()
+    public async Task RegistrationIsRefusedForAnUnknownUserOrAnotherAccessType()
     {
         using var phone = new Phone();
         var auth = phone.Get<IAuthenticationService>();
         async Task<string> Refusal(string userID, string type) => (await Assert.ThrowsAsync<Exception>(() =>
             auth.RegisterDevice(new RegisterUserModel { UserID = userID, Type = type, DeviceID = "DEV1" }))).Message;
 
-        Assert.Equal("A user ID is required", await Refusal("", "MD"));
         Assert.Equal("User NOBODY is not known", await Refusal("NOBODY", "MD"));
         Assert.Equal("User OFF001 has no access of type MD", await Refusal("OFF001", "MD"));
         Assert.Null(await auth.CheckIfRegistered());

@@ -5,7 +5,6 @@ using GalveBex.Data.Models;
 using GalveBex.Data.Models.Operaitions.Maintenance;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Maui.ApplicationModel;
-using Newtonsoft.Json;
 
 namespace GalveBex.Tests;
 
@@ -110,9 +109,10 @@ public class PageTests
         home.WaitForAssertion(() => Assert.Contains("Lerato Dlamini", home.Markup), TimeSpan.FromSeconds(10));
 
         Assert.Contains("Successfully updated records online", home.Find(".modal-body").TextContent);
-        var trip = JsonConvert.DeserializeObject<List<OPSTRPMS>>(JsonConvert.SerializeObject((await phone.Trips.GetTrip("TRP0002")).Tables["OPSTRPMS"]))!.Single();
+        var trip = Phone.Rows<OPSTRPMS>(await phone.Trips.GetTrip("TRP0002"), "OPSTRPMS").Single();
         Assert.Equal((1500m, 1620m, "Fuel stop at Paarl"), (trip.StartODO, trip.EndODO, trip.Notes));
-        Assert.Equal("2026-12-05", trip.StartDate);
+        var postedAsKeptOnTheDevice = Phone.Rows<OPSTRPMS>(await phone.Trips.GetTrip("TRP0003"), "OPSTRPMS").Single();
+        Assert.Equal("2026-12-18", postedAsKeptOnTheDevice.StartDate);
     }
 
     [Fact]

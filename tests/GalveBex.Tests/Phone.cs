@@ -1,5 +1,5 @@
+using System.Data;
 using System.Runtime.CompilerServices;
-using System.Text.Json;
 using Bunit;
 using GalveBex.Authentication;
 using GalveBex.Data.Models;
@@ -11,6 +11,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.JSInterop;
 using Microsoft.Maui.ApplicationModel;
+using Newtonsoft.Json;
 using SQLite;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -82,6 +83,10 @@ public sealed class Phone : BunitContext
         return await auth.Login(new AuthenticationUserModel { UserID = userID, Password = pin });
     }
 
+    /// <summary>A table of a DataSet that the services return, as the models.</summary>
+    public static List<T> Rows<T>(DataSet set, string table) =>
+        JsonConvert.DeserializeObject<List<T>>(JsonConvert.SerializeObject(set.Tables[table])) ?? new();
+
     public IOPSP0120TService Trips => Get<IOPSP0120TService>();
 }
 
@@ -90,7 +95,7 @@ public sealed class LocalStorage : IJSRuntime
 {
     public Dictionary<string, string> Items { get; } = new();
 
-    public T? Read<T>(string key) => Items.TryGetValue(key, out var json) ? JsonSerializer.Deserialize<T>(json) : default;
+    public T? Read<T>(string key) => Items.TryGetValue(key, out var json) ? System.Text.Json.JsonSerializer.Deserialize<T>(json) : default;
 
     public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object?[]? args) => InvokeAsync<TValue>(identifier, CancellationToken.None, args);
 

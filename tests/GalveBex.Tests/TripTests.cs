@@ -1,16 +1,11 @@
-using System.Data;
 using GalveBex.Data.Models.Operaitions.Maintenance;
-using Newtonsoft.Json;
 
 namespace GalveBex.Tests;
 
 public class TripTests
 {
-    private static List<T> Rows<T>(DataSet set, string table) =>
-        JsonConvert.DeserializeObject<List<T>>(JsonConvert.SerializeObject(set.Tables[table])) ?? new();
-
     private static async Task<string[]> ActiveTripIDs(Phone phone) =>
-        Rows<GENSRCH>(await phone.Trips.LoadAllActiveTrips(), "GENSRCH").Select(t => t.ID).ToArray();
+        Phone.Rows<GENSRCH>(await phone.Trips.LoadAllActiveTrips(), "GENSRCH").Select(t => t.ID).ToArray();
 
     [Fact]
     public async Task ActiveTripsFollowTheAccessTypeAndLeaveOutCompletedOnes()
@@ -39,7 +34,7 @@ public class TripTests
         using var offline = new Phone("None", sameDevice: online);
 
         Assert.Equal(["TRP0001", "TRP0002", "TRP0003"], (await ActiveTripIDs(offline)).Order());
-        Assert.Equal("Cape Fuels", Rows<OPSTRPMS>(await offline.Trips.GetTrip("TRP0003"), "OPSTRPMS").Single().CustomerName);
+        Assert.Equal("Cape Fuels", Phone.Rows<OPSTRPMS>(await offline.Trips.GetTrip("TRP0003"), "OPSTRPMS").Single().CustomerName);
         Assert.Equal("Failed To Post Online, Data will remain on local device until you have internet", await offline.Trips.PostLocalOPSP0120T());
     }
 }
