@@ -1,6 +1,6 @@
 // Stand-in for Blazor.Bootstrap's Grid (not served by NuGet here): asks its DataProvider for the
-// rows whenever its parameters are set, shows a header cell per column and a row per item, and
-// raises OnRowClick with the item of the row clicked.
+// rows when first rendered and when RefreshDataAsync is called, shows a header cell per column and
+// a row per item, and raises OnRowClick with the item of the row clicked.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 
@@ -45,10 +45,17 @@ public class Grid<TItem> : ComponentBase
         StateHasChanged();
     }
 
-    protected override async Task OnParametersSetAsync()
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        if (firstRender)
+            await RefreshDataAsync();
+    }
+
+    public async Task RefreshDataAsync()
     {
         if (DataProvider is not null)
             items = (await DataProvider(new GridDataProviderRequest<TItem>()))?.Data ?? Enumerable.Empty<TItem>();
+        StateHasChanged();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

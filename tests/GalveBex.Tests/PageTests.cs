@@ -33,6 +33,13 @@ public class PageTests
         loggedOut.Storage.Items["Registration"] = "\"DEV1\"";
         loggedOut.Render<Home>();
         loggedOut.WaitForUri("/EclipseLogin");
+
+        using var backendDown = new Phone();
+        backendDown.Get<IAuthenticationService>();
+        backendDown.Backend.Dispose();
+        var home = backendDown.Render<Home>();
+        home.WaitForAssertion(() => Assert.DoesNotContain("lds-roller", home.Markup));
+        Assert.NotEmpty(home.Find(".modal-body").TextContent);
     }
 
     [Fact]

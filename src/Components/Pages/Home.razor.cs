@@ -381,6 +381,7 @@ public class Home : LayoutComponentBase
             hasValidToken = false;
             hasRendered = true;
             await DisplayErrorModal(ex.Message.ToString());
+            StateHasChanged();
         }
     }
 
@@ -422,6 +423,10 @@ public class Home : LayoutComponentBase
                 loading = true;
                 StateHasChanged();
                 vehicles = await service.GetVehicleList(srchRegNumber);
+                if (loadedVehicles)
+                {
+                    await vehicleGrid.RefreshDataAsync();
+                }
                 if (vehicles.Count > 0)
                 {
                     loadedVehicles = true;
