@@ -23,7 +23,10 @@ namespace GalveBex.Authentication
                     var handler = new JwtSecurityTokenHandler();
                     var tokenContent = handler.ReadJwtToken(saveToken);
                     var claims = tokenContent.Claims;
-                    identity = new ClaimsIdentity(claims, "jwt");
+                    if (tokenContent.ValidTo > DateTime.UtcNow)
+                    {
+                        identity = new ClaimsIdentity(claims, "jwt");
+                    }
 
                 }
                 var user = new ClaimsPrincipal(identity);

@@ -48,7 +48,7 @@ namespace GalveBex.Authentication
                 SubroutineG subG = new SubroutineG();   
                 string deviceID = await _localStorage.GetItemAsync<string>("Registration");
                 string accesstype = await _localStorage.GetItemAsync<string>("AccessType");
-                if (deviceID == "")
+                if (string.IsNullOrEmpty(deviceID))
                 {
                     throw new Exception("Error Getting the DeviceID");
                 }
@@ -156,7 +156,7 @@ namespace GalveBex.Authentication
                 {
                     // read JWT content
                     var handler = new JwtSecurityTokenHandler();
-                    string jwtPayload = saveToken.Split('.')[1];
+                    string jwtPayload = saveToken.Split('.')[1].Replace('-', '+').Replace('_', '/');
                     string paddedPayload = jwtPayload.PadRight(jwtPayload.Length + (4 - jwtPayload.Length % 4) % 4, '=');
                     byte[] data = Convert.FromBase64String(paddedPayload);
                     string json = Encoding.UTF8.GetString(data);
@@ -293,6 +293,7 @@ namespace GalveBex.Authentication
                 if (!await ValidateToken())
                 {
                     _navigationManager.NavigateTo("/EclipseLogin");
+                    return "";
                 }
 
 

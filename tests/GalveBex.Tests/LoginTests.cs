@@ -1,7 +1,10 @@
+using System.IdentityModel.Tokens.Jwt;
+using System.Security.Claims;
 using Bunit;
 using GalveBex.Authentication;
 using GalveBex.Components.Pages;
 using GalveBex.Data.Models;
+using GalveBex.Data.Services.Authorizations;
 using Microsoft.AspNetCore.Components.Authorization;
 
 namespace GalveBex.Tests;
@@ -36,17 +39,28 @@ public class LoginTests
     }
 
     [Fact]
-    public async Task WrongPinShowsTheBackendsMessage()
+    public async Task WrongPinShowsTheBackendsMessageAndTheRightOneThenLogsIn()
     {
         using var phone = new Phone();
         await phone.Get<IAuthenticationService>().RegisterDevice(new RegisterUserModel { UserID = "DRV001", Type = "MD", DeviceID = "DEV1" });
-        var login = phone.Render<LoginPage>();
+        var login = phone.Open<LoginPage>("/EclipseLogin");
+        void EnterPin(string pin)
+        {
+            foreach (var digit in pin)
+                login.FindAll("button").First(b => b.TextContent == digit.ToString()).Click();
+        }
 
-        foreach (var digit in "54321")
-            login.FindAll("button").First(b => b.TextContent == digit.ToString()).Click();
-
+        EnterPin("54321");
         login.WaitForAssertion(() => Assert.Contains("Invalid PIN, please try again", login.Find(".modal-body").TextContent));
         Assert.Null(phone.Storage.Read<string>("authToken"));
+        login.Find(".modal-footer button").Click();
+        EnterPin("12345");
+        phone.WaitForUri("/");
+
+        var form = phone.Render<Login>();
+        form.Find("#password").Change("54321");
+        await form.Find("form").SubmitAsync(new EventArgs());
+        form.WaitForAssertion(() => Assert.Contains("Invalid PIN, please try again", form.Markup));
     }
 
     [Fact]
@@ -56,8 +70,24 @@ public class LoginTests
         await phone.LogIn("DRV001", "MD");
 
         Assert.False(await phone.Get<IAuthenticationService>().ValidateToken());
-        var refusal = await Assert.ThrowsAsync<Exception>(() => phone.Trips.GetVehicleList("CA"));
-        Assert.Equal("Your session has expired, please log in again", refusal.Message);
+        var state = await phone.Get<AuthenticationStateProvider>().GetAuthenticationStateAsync();
+        Assert.False(state.User.Identity!.IsAuthenticated);
+        Assert.Empty(await phone.Trips.GetVehicleList("CA"));
         Assert.EndsWith("/EclipseLogin", phone.Uri);
+        var refusal = await Assert.ThrowsAsync<Exception>(() => phone.Get<IAuthService>().AcceptRejectAction("A", "PURP0010T&RFA08002000001", "1"));
+        Assert.Contains("Your session has expired, please log in again", refusal.Message);
+    }
+
+    [Fact]
+    public async Task ATokenIsValidBeforeItsExpiryWhateverItsPayloadHolds()
+    {
+        using var phone = new Phone();
+        var token = new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(claims: [new Claim("sub", "DRV001"), new Claim("note", "Full load???")], expires: DateTime.UtcNow.AddHours(1)));
+        Assert.Contains('_', token.Split('.')[1]);
+        phone.Storage.Items["authToken"] = System.Text.Json.JsonSerializer.Serialize(token);
+
+        Assert.True(await phone.Get<IAuthenticationService>().ValidateToken());
+        var state = await phone.Get<AuthenticationStateProvider>().GetAuthenticationStateAsync();
+        Assert.Equal("DRV001", state.User.FindFirst("sub")?.Value);
     }
 }

@@ -57,7 +57,7 @@ namespace GalveBex.Components.Layout
             builder.CloseElement();
         }
 
-        public async Task OnInitializedAsync()
+        protected override async Task OnInitializedAsync()
         {
             try
             {

@@ -56,16 +56,27 @@ public class Login : ComponentBase {
 
             content.AddMarkupContent(28, "<div class=\"col-auto\"><button type=\"submit\" class=\"btn login-page-main-button m-3\">Login</button></div>");
             content.CloseElement();
+            if (showAuthenticationError) {
+                content.OpenElement(29, "div");
+                content.AddAttribute(30, "class", "alert alert-danger");
+                content.AddContent(31, authenticationErrorText);
+                content.CloseElement();
+            }
         }));
         builder.CloseComponent();
     }
 
     private async Task ExecuteLogin() {
         showAuthenticationError = false;
-        if (await AuthService.Login(model) != null) {
-            NavManager.NavigateTo("/testPage", false, false);
-        } else {
-            authenticationErrorText = "There was an error when trying to login";
+        try {
+            if (await AuthService.Login(model) != null) {
+                NavManager.NavigateTo("/testPage", false, false);
+            } else {
+                authenticationErrorText = "There was an error when trying to login";
+                showAuthenticationError = true;
+            }
+        } catch (Exception ex) {
+            authenticationErrorText = ex.Message;
             showAuthenticationError = true;
         }
     }

@@ -253,6 +253,7 @@ namespace GalveBex.Components.Pages
                 {
                     authenticationErrorText = "There was an error when trying to login";
                     showAuthenticationError = true;
+                    model.Password = "";
                     await OnShowModalClick(authenticationErrorText);
                 }
                 afterRender = true;
@@ -261,6 +262,7 @@ namespace GalveBex.Components.Pages
             }
             catch (Exception dd)
             {
+                model.Password = "";
                 OnShowModalClick(dd.Message.ToString());
 
             }

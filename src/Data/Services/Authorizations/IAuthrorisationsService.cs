@@ -85,6 +85,10 @@ namespace GalveBex.Data.Services.Authorizations
 
                 SubroutineG subR = new SubroutineG();
                 subR = JsonConvert.DeserializeObject<SubroutineG>(respData);
+                if (subR.responseCode != "200")
+                {
+                    throw new Exception(subR.responseData);
+                }
                 DataSet dataSet = new DataSet();
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(subR.responseData);

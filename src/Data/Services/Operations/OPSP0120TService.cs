@@ -92,6 +92,7 @@ public class OPSP0120TService : IOPSP0120TService
             if (!await _authService.ValidateToken())//confirm token is valid
             {
                 _navigationManager.NavigateTo("/EclipseLogin");
+                return retDS;
             }
             string token = await _localStorage.GetItemAsync<string>("authToken");
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
@@ -251,6 +252,7 @@ public class OPSP0120TService : IOPSP0120TService
             if (!await _authService.ValidateToken())//confirm token is valid
             {
                 _navigationManager.NavigateTo("/EclipseLogin");
+                return "";
             }
             string token = await _localStorage.GetItemAsync<string>("authToken");
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
@@ -480,6 +482,7 @@ public class OPSP0120TService : IOPSP0120TService
             if (!await _authService.ValidateToken())//confirm token is valid
             {
                 _navigationManager.NavigateTo("/EclipseLogin");
+                return retDS;
             }
             string token = await _localStorage.GetItemAsync<string>("authToken");
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
@@ -828,6 +831,7 @@ public class OPSP0120TService : IOPSP0120TService
             if (!await _authService.ValidateToken())//confirm token is valid
             {
                 _navigationManager.NavigateTo("/EclipseLogin");
+                return false;
             }
             string token = await _localStorage.GetItemAsync<string>("authToken");
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
@@ -929,6 +933,7 @@ public class OPSP0120TService : IOPSP0120TService
             if (!await _authService.ValidateToken())//confirm token is valid
             {
                 _navigationManager.NavigateTo("/EclipseLogin");
+                return false;
             }
             string token = await _localStorage.GetItemAsync<string>("authToken");
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
@@ -1063,6 +1068,7 @@ public class OPSP0120TService : IOPSP0120TService
             if (!await _authService.ValidateToken())//confirm token is valid
             {
                 _navigationManager.NavigateTo("/EclipseLogin");
+                return new List<GENSRCH>();
             }
             string token = await _localStorage.GetItemAsync<string>("authToken");
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
