@@ -44,17 +44,11 @@ public class LoginTests
         using var phone = new Phone();
         await phone.Get<IAuthenticationService>().RegisterDevice(new RegisterUserModel { UserID = "DRV001", Type = "MD", DeviceID = "DEV1" });
         var login = phone.Open<LoginPage>("/EclipseLogin");
-        void EnterPin(string pin)
-        {
-            foreach (var digit in pin)
-                login.FindAll("button").First(b => b.TextContent == digit.ToString()).Click();
-        }
-
-        EnterPin("54321");
+        PageTests.EnterPin(login, "54321");
         login.WaitForAssertion(() => Assert.Contains("Invalid PIN, please try again", login.Find(".modal-body").TextContent));
         Assert.Null(phone.Storage.Read<string>("authToken"));
         login.Find(".modal-footer button").Click();
-        EnterPin("12345");
+        PageTests.EnterPin(login, "12345");
         phone.WaitForUri("/");
 
         var form = phone.Render<Login>();

@@ -10,7 +10,7 @@ namespace GalveBex.Tests;
 
 public class PageTests
 {
-    private static void EnterPin(IRenderedComponent<LoginPage> login, string pin)
+    internal static void EnterPin(IRenderedComponent<LoginPage> login, string pin)
     {
         login.WaitForElement("#password");
         foreach (var digit in pin)
