@@ -128,9 +128,9 @@ namespace GalveBex.Components.Pages
                     StateHasChanged();
                 }
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                await OnShowModalClick(dd.Message.ToString());
+                await OnShowModalClick(ex.Message.ToString());
             }
         }
 
@@ -143,9 +143,9 @@ namespace GalveBex.Components.Pages
                 StateHasChanged();
                 await tripModal.ShowAsync();
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                await OnShowModalClick(dd.Message.ToString());
+                await OnShowModalClick(ex.Message.ToString());
             }
         }
 
@@ -159,9 +159,9 @@ namespace GalveBex.Components.Pages
                 await tripModal.HideAsync();
                 await service.UpdateLocalOPSTRPMS(selectedTrip);
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                await OnShowModalClick(dd.Message.ToString());
+                await OnShowModalClick(ex.Message.ToString());
             }
         }
     }

@@ -215,9 +215,9 @@ namespace GalveBex.Components.Pages
                 }
                 await base.OnAfterRenderAsync(firstRender);
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                OnShowModalClick(dd.Message.ToString());
+                OnShowModalClick(ex.Message.ToString());
             }
         }
         private async Task ExecuteLogin()
@@ -260,10 +260,10 @@ namespace GalveBex.Components.Pages
                 this.StateHasChanged();
 
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
                 model.Password = "";
-                OnShowModalClick(dd.Message.ToString());
+                OnShowModalClick(ex.Message.ToString());
 
             }
         }

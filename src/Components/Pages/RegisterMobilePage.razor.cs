@@ -80,9 +80,9 @@ namespace GalveBex.Components.Pages
                 modalTitle = "Information";
                 await OnShowModalClick(message);
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                await OnShowModalClick(dd.Message.ToString());
+                await OnShowModalClick(ex.Message.ToString());
             }
         }
 

@@ -47,9 +47,9 @@ namespace GalveBex.Components.Pages
                     await OnShowModalClick(answer);
                 }
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                await OnShowModalClick(dd.Message.ToString());
+                await OnShowModalClick(ex.Message.ToString());
             }
         }
     }

@@ -29,9 +29,9 @@ namespace GalveBex.Components.Pages
                     NavManager.NavigateTo("/", forceLoad: false, replace: false);
                 }
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
-                await OnShowModalClick(dd.Message.ToString());
+                await OnShowModalClick(ex.Message.ToString());
             }
         }
     }
