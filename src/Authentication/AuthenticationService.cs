@@ -155,7 +155,6 @@ namespace GalveBex.Authentication
                 if (!string.IsNullOrEmpty(saveToken))
                 {
                     // read JWT content
-                    var handler = new JwtSecurityTokenHandler();
                     string jwtPayload = saveToken.Split('.')[1].Replace('-', '+').Replace('_', '/');
                     string paddedPayload = jwtPayload.PadRight(jwtPayload.Length + (4 - jwtPayload.Length % 4) % 4, '=');
                     byte[] data = Convert.FromBase64String(paddedPayload);
@@ -164,7 +163,7 @@ namespace GalveBex.Authentication
                     JToken expTime;
                     if (JObject.Parse(json).TryGetValue("exp", out expTime))
                     {
-                        exp = (expTime).ToString();
+                        exp = expTime.ToString();
                     }
                     else
                     {

@@ -79,8 +79,6 @@ namespace GalveBex.Data.Services.Authorizations
                 {
                     return null;
                 }
-                var readRes = await response.Content.ReadAsStringAsync();
-
                 var respData = await response.Content.ReadAsStringAsync();
 
                 SubroutineG subR = new SubroutineG();
@@ -149,8 +147,6 @@ namespace GalveBex.Data.Services.Authorizations
                 {
                     throw new Exception("API BadRequest");
                 }
-                var readRes = await response.Content.ReadAsStringAsync();
-
                 var respData = await response.Content.ReadAsStringAsync();
 
                 SubroutineG subR = new SubroutineG();
@@ -213,8 +209,6 @@ namespace GalveBex.Data.Services.Authorizations
                 {
                     throw new Exception("APIBadRequest");
                 }
-                var readRes = await response.Content.ReadAsStringAsync();
-
                 var respData = await response.Content.ReadAsStringAsync();
 
                 SubroutineP subR = new SubroutineP();

@@ -135,7 +135,6 @@ public class OPSP0120TService : IOPSP0120TService
             string apiurl = _config["apiLocation"] + _config["getSubEndPoint"];
             apiurl = _config["apiLocation"] + @"api/universe/universalget";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
-            string imgURL = await response.Content.ReadAsStringAsync();
             string result = await response.Content.ReadAsStringAsync();
             sub = JsonConvert.DeserializeObject<UVSubModel>(result);
             if (sub.responseCode == "200")
@@ -295,7 +294,6 @@ public class OPSP0120TService : IOPSP0120TService
             string apiurl = _config["apiLocation"] + _config["getSubEndPoint"];
             apiurl = _config["apiLocation"] + @"api/universe/universalget";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
-            string imgURL = await response.Content.ReadAsStringAsync();
             string result = await response.Content.ReadAsStringAsync();
             sub = JsonConvert.DeserializeObject<UVSubModel>(result);
             if (sub.responseCode == "200")
@@ -427,7 +425,6 @@ public class OPSP0120TService : IOPSP0120TService
         try
         {
             DataSet tripDataSet = new DataSet();
-            OPSTRPMS test = new OPSTRPMS();
             List<OPSTRPMS> newTrip = new List<OPSTRPMS>();
             await InitAsync();
             newTrip = await _database.Table<OPSTRPMS>().Where(tid => tid.ID == tripID).ToListAsync();
@@ -503,7 +500,6 @@ public class OPSP0120TService : IOPSP0120TService
             string apiurl = _config["apiLocation"] + _config["getSubEndPoint"];
             apiurl = _config["apiLocation"] + @"api/universe/universalget";
             HttpResponseMessage response = await _httpClient.PostAsync(apiurl, content);
-            string imgURL = await response.Content.ReadAsStringAsync();
             string result = await response.Content.ReadAsStringAsync();
             sub = JsonConvert.DeserializeObject<UVSubModel>(result);
             if (sub.responseCode == "200")
@@ -562,7 +558,6 @@ public class OPSP0120TService : IOPSP0120TService
             foreach (var tModel in tModels)
             {
                 tModel.ChangeUser = UserRec[1];
-                string now = DateTime.Now.ToString("dd/MM/yyyy");
                 tModel.ChangeDate = DateTime.Now; 
                 await InitAsync();
                 List<OPSTRPMS> offlineM = new List<OPSTRPMS>();
@@ -589,8 +584,7 @@ public class OPSP0120TService : IOPSP0120TService
         {
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
                 tModel.ChangeUser = UserRec[1];
-                string now = DateTime.Now.ToString("dd/MM/yyyy");
-                tModel.ChangeDate = DateTime.Now; ;
+                tModel.ChangeDate = DateTime.Now;
                 await InitAsync();
                 List<OPSTRPMS> offlineM = new List<OPSTRPMS>();
                 offlineM = await _database.Table<OPSTRPMS>().Where(tid => tid.ID == tModel.ID).ToListAsync();
@@ -620,7 +614,6 @@ public class OPSP0120TService : IOPSP0120TService
             foreach (var ship in ships)
             {
                 ship.ChangeUser = UserRec[1];
-                string now = DateTime.Now.ToString("dd/MM/yyyy");
                 ship.ChangeDate = DateTime.Now;
                 List<OPSTRPSH> offline = new List<OPSTRPSH>();
                 offline = await _database.Table<OPSTRPSH>().Where(sid => sid.ID == ship.ID).ToListAsync();
@@ -647,8 +640,7 @@ public class OPSP0120TService : IOPSP0120TService
             await InitAsync();
             string[] UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
             ship.ChangeUser = UserRec[1];
-            string now = DateTime.Now.ToString("dd/MM/yyyy");
-            ship.ChangeDate = DateTime.Now; ;
+            ship.ChangeDate = DateTime.Now;
             List<OPSTRPSH> offline = new List<OPSTRPSH>();
             offline = await _database.Table<OPSTRPSH>().Where(sid => sid.ID == ship.ID).ToListAsync();
             if (offline.Count > 0)
@@ -1052,8 +1044,7 @@ public class OPSP0120TService : IOPSP0120TService
                     }
                 }
             }
-            DataSet emptyDS = new DataSet();//should repull data after posting to clear the local data
-            emptyDS = await LoadAllActiveTrips();
+            await LoadAllActiveTrips();//should repull data after posting to clear the local data
             return ("Successfully updated records online");
         }
         catch (Exception ex)
@@ -1077,11 +1068,10 @@ public class OPSP0120TService : IOPSP0120TService
             string[] Arguments = new string[1];
             Arguments[0] = truckID.ToUpper();
             string access = "SEARCH.VEHCM";
-            string vClass = access;
             UserRec = await _localStorage.GetItemAsync<string[]>("Userrec");
             StringContent content = new StringContent(JsonConvert.SerializeObject(new
             {
-                Access = vClass,
+                Access = access,
                 UserRec = UserRec,
                 Arguments = Arguments,
                 Trans = false,
@@ -1103,7 +1093,6 @@ public class OPSP0120TService : IOPSP0120TService
                 throw new Exception(sub.responseData);
             }
             List<GENSRCH> retList = new List<GENSRCH>();
-            DataSet retDS = new DataSet();
             result = JsonConvert.SerializeObject(JsonConvert.DeserializeObject<DataSet>(sub.responseData).Tables["GENSRCH"]);
             retList = JsonConvert.DeserializeObject<List<GENSRCH>>(result);
             if (sub.APIToken != null)
