@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using System.Security.Cryptography;
 using GalveBex.Data;
 using GalveBex.Components;
-using BlazorBootstrap;
 using System.Timers;
 
 namespace GalveBex.Components.Layout
@@ -79,8 +78,6 @@ namespace GalveBex.Components.Layout
         {
             try
             {
-                COSTC cm = new COSTC();
-
                 List<COSTC> _costcs = new List<COSTC>();
 
                 return await Task.FromResult(request.ApplyTo(_costcs));
