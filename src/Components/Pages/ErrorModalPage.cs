@@ -44,7 +44,7 @@ namespace GalveBex.Components.Pages
                 footer.OpenComponent<BlazorBootstrap.Button>(0);
                 footer.AddComponentParameter(1, "Color", ButtonColor.Primary);
                 footer.AddComponentParameter(2, "class", " btn login-page-main-button m-3");
-                footer.AddComponentParameter(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(OnHideModalClick)));
+                footer.AddComponentParameter(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnHideModalClick));
                 footer.AddAttribute(4, "ChildContent", (RenderFragment)(content => content.AddContent(0, "OK")));
                 footer.CloseComponent();
             }));

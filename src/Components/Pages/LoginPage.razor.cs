@@ -47,7 +47,7 @@ namespace GalveBex.Components.Pages
                 footer.OpenComponent<BlazorBootstrap.Button>(0);
                 footer.AddComponentParameter(1, "Color", ButtonColor.Primary);
                 footer.AddComponentParameter(2, "class", " btn login-page-main-button m-3");
-                footer.AddComponentParameter(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(OnHideModalClick)));
+                footer.AddComponentParameter(3, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnHideModalClick));
                 footer.AddAttribute(4, "ChildContent", (RenderFragment)(content => content.AddContent(0, "OK")));
                 footer.CloseComponent();
             }));
@@ -71,7 +71,7 @@ namespace GalveBex.Components.Pages
             builder.AddAttribute(4, "class", knownUser ? "login-card" : "login-card w-1.5");
             builder.OpenComponent<EditForm>(5);
             builder.AddComponentParameter(6, "Model", model);
-            builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, new Func<Task>(ExecuteLogin)));
+            builder.AddComponentParameter(7, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, ExecuteLogin));
             builder.AddComponentParameter(8, "class", knownUser ? "justify-content-center" : "justify-content-center p-12");
             builder.AddAttribute(9, "ChildContent", (RenderFragment<EditContext>)(context => form => RenderFormContent(form, knownUser)));
             builder.CloseComponent();
