@@ -1,4 +1,3 @@
-using System.IdentityModel.Tokens.Jwt;
 using Blazored.LocalStorage;
 using GalveBex.Data.Models;
 using Microsoft.AspNetCore.Components.Authorization;
